@@ -29,16 +29,6 @@ public partial class CGpt : ContentPage
 
 {
 
-    public CGpt()
-
-    {
-
-        InitializeComponent();
-
-        // This page hides the bar like the others, so navigation relies on the buttons below.
-        NavigationPage.SetHasNavigationBar(this, false);
-
-    }
 
 
 

@@ -29,6 +29,7 @@ namespace Ralbetor
         public CGpt()
         {
             InitializeComponent();
+            NavigationPage.SetHasNavigationBar(this, false);
             ApiKey = Environment.GetEnvironmentVariable("OPENAI_API_KEY") 
                 ?? "YOUR_OPENAI_API_KEY";
             UpdateTitle();

@@ -20,6 +20,7 @@ namespace Ralbetor
         public Nic()
         {
             InitializeComponent();
+            NavigationPage.SetHasNavigationBar(this, false);
             LoadData();
             // Checking the radio button raises CheckedChanged, which shows the search bar;
             // LoadData has not finished by then, so the ItemsSource it sets is still null and the

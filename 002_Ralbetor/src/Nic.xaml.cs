@@ -31,16 +31,6 @@ public partial class Nic : ContentPage
 
 {
 
-    public Nic()
-
-    {
-
-        InitializeComponent();
-
-        // The page draws its own header buttons, so the NavigationPage bar is hidden.
-        NavigationPage.SetHasNavigationBar(this, false);
-
-    }
 
 
 

@@ -26,6 +26,7 @@ public partial class Noc : ContentPage
     public Noc()
     {
         InitializeComponent();
+        NavigationPage.SetHasNavigationBar(this, false);
         LoadData();
         // Initialize RadioButton states
         radioTodos.IsChecked = true;

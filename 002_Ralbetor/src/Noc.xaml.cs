@@ -29,16 +29,6 @@ public partial class Noc : ContentPage
 
 {
 
-    public Noc()
-
-    {
-
-        InitializeComponent();
-
-        // The bar is hidden because the header buttons take its place.
-        NavigationPage.SetHasNavigationBar(this, false);
-
-    }
 
 
 

@@ -18,6 +18,7 @@ public partial class Place : ContentPage
     public Place()
     {
         InitializeComponent();
+        NavigationPage.SetHasNavigationBar(this, false);
         LoadData();
     }
 

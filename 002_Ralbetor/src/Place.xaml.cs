@@ -29,17 +29,6 @@ public partial class Place : ContentPage
 
 {
 
-    public Place()
-
-    {
-
-        InitializeComponent();
-
-        // There is no navigation bar here, so these buttons are the only way to move between
-        // screens.
-        NavigationPage.SetHasNavigationBar(this, false);
-
-    }
 
 
 
