@@ -1,8 +1,10 @@
-// Boots the app on the phone stand-in with a fresh data folder and prints its screen as text.
+// Starts the server stand-ins, points the app's settings at them, boots the app on the phone
+// stand-in with a fresh data folder and prints its screen as text.
 // Commands, one a line: "tap <text>" taps the element whose visible text contains it; "back"
 // presses the back button.
 using Ralbetor.Stubs;
 
+using var servers = Servers.Start().UseForApp();
 var phone = Phone.Boot();
 Console.WriteLine(Screen.Render(phone.CurrentPage));
 

@@ -21,6 +21,8 @@ namespace Ralbetor
    {
       private const string NameKey = "SavedUserName";
       private const string NoEncontradosKey = "NoEncontradosDateKey";
+      private readonly string PortalUrl = Environment.GetEnvironmentVariable("RALBETOR_PORTAL_URL")
+         ?? "https://portal.example/";
 
       private bool _isSearching = false;
       private long _fileSizeLimit = 10485760L;
@@ -296,7 +298,7 @@ namespace Ralbetor
          {
             try
             {
-               string url = $"https://portal.example/1/concretacion.php?name={Uri.EscapeDataString(name)}&quantity={Uri.EscapeDataString(quantity)}&approxTime={Uri.EscapeDataString(approxTime)}";
+               string url = $"{PortalUrl}1/concretacion.php?name={Uri.EscapeDataString(name)}&quantity={Uri.EscapeDataString(quantity)}&approxTime={Uri.EscapeDataString(approxTime)}";
                using (HttpClient client = new HttpClient())
                {
                   HttpResponseMessage response = await client.GetAsync(url);
@@ -447,7 +449,7 @@ namespace Ralbetor
       {
          try
          {
-            string url = $"https://portal.example/1/activaapp.php?id={id}&quantity={quantity}&identifier={identifier}";
+            string url = $"{PortalUrl}1/activaapp.php?id={id}&quantity={quantity}&identifier={identifier}";
             using (HttpClient client = new HttpClient())
             {
                HttpResponseMessage response = await client.GetAsync(url);
@@ -558,7 +560,7 @@ namespace Ralbetor
             {
                var streamContent = new StreamContent(await fileResult.OpenReadAsync());
                content.Add(streamContent, "fileToUpload", newFileName);
-               string url = "https://portal.example/1/documentosporrevisar/upload.php";
+               string url = PortalUrl + "1/documentosporrevisar/upload.php";
                var response = await httpClient.PostAsync(url, content);
                if (response.IsSuccessStatusCode)
                   return true;
@@ -575,7 +577,7 @@ namespace Ralbetor
       {
          try
          {
-            string url = $"https://portal.example/1/documentosporrevisar/noecontrados.php?name={Uri.EscapeDataString(name)}&quantity={Uri.EscapeDataString(quantity)}&hour={Uri.EscapeDataString(approxTime)}";
+            string url = $"{PortalUrl}1/documentosporrevisar/noecontrados.php?name={Uri.EscapeDataString(name)}&quantity={Uri.EscapeDataString(quantity)}&hour={Uri.EscapeDataString(approxTime)}";
             using (var client = new HttpClient())
             {
                HttpResponseMessage response = await client.GetAsync(url);

@@ -12,7 +12,8 @@ namespace Ralbetor
         private bool pendingApiRequest = false;
 
         // URL del único sistema al que la app se conectará
-        private readonly string apiUrl = "https://portal.example/log/pruebas/comprobarcambio.php";
+        private readonly string apiUrl = (Environment.GetEnvironmentVariable("RALBETOR_PORTAL_URL")
+            ?? "https://portal.example/") + "log/pruebas/comprobarcambio.php";
 
         // Claves privadas para guardar en SecureStorage
         private const string KeyIndex = "RALBETOR_Index";

@@ -17,7 +17,7 @@ namespace Ralbetor
         /// </summary>
         private static readonly HttpClient _httpClient = new HttpClient();
         private readonly string ApiKey;
-        private const string ApiUrl = "https://api.openai.com/v1/chat/completions";
+        private readonly string ApiUrl;
         private const int MaxQueriesPerDay = 10;
         /// <summary>
         /// The count lives only in this instance and starts at zero whenever the page is
@@ -32,6 +32,8 @@ namespace Ralbetor
             NavigationPage.SetHasNavigationBar(this, false);
             ApiKey = Environment.GetEnvironmentVariable("OPENAI_API_KEY") 
                 ?? "YOUR_OPENAI_API_KEY";
+            ApiUrl = Environment.GetEnvironmentVariable("OPENAI_API_URL")
+                ?? "https://api.openai.com/v1/chat/completions";
             UpdateTitle();
         }
 

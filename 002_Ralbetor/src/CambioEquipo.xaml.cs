@@ -16,6 +16,8 @@ namespace Ralbetor
         private readonly string DimagioPath = Path.Combine(FileSystem.AppDataDirectory, "dimagio.ocx");
         private readonly string DominiosPath = Path.Combine(FileSystem.AppDataDirectory, "dominios.obs");
         private readonly string UnicPath = Path.Combine(FileSystem.AppDataDirectory, "unic.OS");
+        private readonly string PortalUrl = Environment.GetEnvironmentVariable("RALBETOR_PORTAL_URL")
+            ?? "https://portal.example/";
         public CambioEquipo()
         {
             InitializeComponent();
@@ -78,7 +80,7 @@ namespace Ralbetor
                 {
                     // Each value is escaped because identifiers and the code go straight into the
                     // query string.
-                    string url = $"https://portal.example/1/cambiodedispositivo.php?index_origen={Uri.EscapeDataString(currentIndex ?? string.Empty)}&index_destino={Uri.EscapeDataString(newIndex)}&unico={Uri.EscapeDataString(newDeviceSecurityCode)}";
+                    string url = $"{PortalUrl}1/cambiodedispositivo.php?index_origen={Uri.EscapeDataString(currentIndex ?? string.Empty)}&index_destino={Uri.EscapeDataString(newIndex)}&unico={Uri.EscapeDataString(newDeviceSecurityCode)}";
                     var response = await client.GetAsync(url);
 
                     if (response.IsSuccessStatusCode)

@@ -16,8 +16,9 @@ namespace Ralbetor.Services
     /// </summary>
     public class UpdateService
     {
-        private const string RemoteIndexUrl = "https://nursing-data.example/db/index.json";
-        private const string RemoteBaseUrl = "https://nursing-data.example/db/";
+        private readonly string RemoteBaseUrl = Environment.GetEnvironmentVariable("RALBETOR_DB_URL")
+            ?? "https://nursing-data.example/db/";
+        private string RemoteIndexUrl => RemoteBaseUrl + "index.json";
         private const string MetadataFileName = "metadata.json";
 
         private readonly string _localDataPath = Microsoft.Maui.Storage.FileSystem.AppDataDirectory;
