@@ -155,6 +155,7 @@ public sealed class Phone
     void InstallServices(string root)
     {
         DispatcherProvider.SetCurrent(new PhoneDispatcher());
+        DependencyService.RegisterSingleton<IFontNamedSizeService>(new PhoneFontSizes());
         SetDefault(typeof(Preferences), "SetDefault", new PhonePreferences());
         SetDefault(typeof(SecureStorage), "SetDefault", new PhoneSecureStorage());
         SetDefault(typeof(FileSystem), "SetCurrent", new PhoneFileSystem(root));
@@ -168,7 +169,11 @@ public sealed class Phone
             // MainThread has no setter: its platform check answers true, so
             // BeginInvokeOnMainThread runs the action at once.
             var getter = AccessTools.PropertyGetter(typeof(MainThread), "PlatformIsMainThread");
-            new Harmony("ralbetor.phone").Patch(getter, prefix: new HarmonyMethod(typeof(Phone), nameof(IsMainThread)));
+            var harmony = new Harmony("ralbetor.phone");
+            harmony.Patch(getter, prefix: new HarmonyMethod(typeof(Phone), nameof(IsMainThread)));
+            // A picked file is read from its path, as the phone's file system would.
+            harmony.Patch(AccessTools.Method(typeof(FileBase), "PlatformOpenReadAsync"),
+                prefix: new HarmonyMethod(typeof(Phone), nameof(OpenRead)));
             _patched = true;
         }
     }
@@ -176,6 +181,12 @@ public sealed class Phone
     static bool IsMainThread(ref bool __result)
     {
         __result = true;
+        return false;
+    }
+
+    static bool OpenRead(FileBase __instance, ref Task<Stream> __result)
+    {
+        __result = Task.FromResult<Stream>(File.OpenRead(__instance.FullPath));
         return false;
     }
 

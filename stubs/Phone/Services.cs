@@ -2,6 +2,7 @@
 // file picker): MAUI's plain net10.0 build has none of them.
 using System.Collections.Concurrent;
 using Microsoft.Maui.ApplicationModel.DataTransfer;
+using Microsoft.Maui.Controls.Internals;
 using Microsoft.Maui.Dispatching;
 
 namespace Ralbetor.Stubs;
@@ -157,4 +158,20 @@ class PhoneDispatcher : IDispatcher, IDispatcherProvider
     public IDispatcherTimer CreateTimer() => throw new NotSupportedException();
 
     public IDispatcher GetForCurrentThread() => this;
+}
+
+/// <summary>The phone's sizes for named font sizes such as "Small" in XAML.</summary>
+class PhoneFontSizes : IFontNamedSizeService
+{
+    public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => size switch
+    {
+        NamedSize.Micro => 10,
+        NamedSize.Small or NamedSize.Caption => 12,
+        NamedSize.Medium => 16,
+        NamedSize.Large => 20,
+        NamedSize.Subtitle => 18,
+        NamedSize.Title => 22,
+        NamedSize.Header => 24,
+        _ => 14,
+    };
 }
