@@ -13,7 +13,7 @@ namespace Ralbetor
 {
     public partial class Nic : ContentPage
     {
-        private const string AesKey = "AES_KEY_PLACEHOLDER";
+        private const string AesKey = "AES_KEY_PLACEHOLDER_32_BYTES_XXX";
         private List<NicDetail> _nicDetails;
         private IEnumerable<GroupedNicDetail> _groupedItems; // Variable para mantener los elementos agrupados
 

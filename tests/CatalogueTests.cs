@@ -1,0 +1,281 @@
+using System.Collections;
+using Ralbetor.Models;
+
+namespace Ralbetor.Tests;
+
+/// <summary>The catalogues read the data server's sample data, copied into the phone's data folder.</summary>
+static class Catalogue
+{
+    public static async Task<(Phone, T)> Open<T>(Func<T> create, bool withData = true) where T : Page
+    {
+        var phone = Phone.Boot();
+        if (withData)
+            foreach (var file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "ServerData")))
+                File.Copy(file, Path.Combine(phone.AppDataDirectory, Path.GetFileName(file)));
+        var page = create();
+        await phone.Push(page);
+        return (phone, page);
+    }
+
+    /// <summary>The list's group titles with their rows.</summary>
+    public static List<(string Title, List<T> Rows)> Groups<T>(ListView list) =>
+        ((IEnumerable)list.ItemsSource).Cast<IEnumerable>()
+            .Select(g => ((string)(g.GetType().GetProperty("Title") ?? g.GetType().GetProperty("Key")).GetValue(g), g.Cast<T>().ToList()))
+            .ToList();
+
+    public static List<string> Titles<T>(ListView list) => Groups<T>(list).Select(g => g.Title).ToList();
+
+    public static void Search(Page page, string text) => page.FindByName<SearchBar>("searchBar").Text = text;
+}
+
+public class NocTests
+{
+    [Fact]
+    public async Task NocListsOneRowPerCodeGroupedAndARowOpensItsDetail()
+    {
+        var (phone, page) = await Catalogue.Open(() => new Noc());
+        var list = page.FindByName<ListView>("NocListView");
+
+        var groups = Catalogue.Groups<NocDetail>(list);
+        Assert.Equal(new[] { "C", "E", "N", "S" }, groups.Select(g => g.Title));
+        Assert.Equal(new[] { "1803", "0402", "1211", "0004" }, groups.SelectMany(g => g.Rows).Select(r => r.code));
+
+        Screen.Tap(page, "Nivel de ansiedad");
+        var detail = Assert.IsType<NocDetailPag>(phone.CurrentPage);
+        await Phone.WaitUntil(() => detail.BindingContext is NocDetail { code: "1211" });
+    }
+
+    [Fact]
+    public async Task NocSearchesByResultOrCode()
+    {
+        var (_, page) = await Catalogue.Open(() => new Noc());
+        var list = page.FindByName<ListView>("NocListView");
+
+        Catalogue.Search(page, "SUEÑO");
+        Assert.Equal(new[] { "0004" }, Catalogue.Groups<NocDetail>(list).SelectMany(g => g.Rows).Select(r => r.code));
+        Catalogue.Search(page, "1211");
+        Assert.Equal(new[] { "N" }, Catalogue.Titles<NocDetail>(list));
+        Catalogue.Search(page, "");
+        Assert.Equal(4, Catalogue.Titles<NocDetail>(list).Count);
+    }
+
+    [Fact]
+    public async Task NocDomainAndSpecialtyRadiosShowTheirPickersAndFilter()
+    {
+        var (_, page) = await Catalogue.Open(() => new Noc());
+        var list = page.FindByName<ListView>("NocListView");
+        var domains = page.FindByName<Picker>("pickerOption1");
+        var specialties = page.FindByName<Picker>("pickerOption2");
+
+        Screen.Tap(page, "Dominios");
+        Assert.True(domains.IsVisible);
+        Assert.False(page.FindByName<SearchBar>("searchBar").IsVisible);
+        Assert.Null(list.ItemsSource);
+        domains.SelectedItem = "3 Salud psicosocial";
+        Assert.Equal(new[] { "1211" }, Catalogue.Groups<NocDetail>(list).SelectMany(g => g.Rows).Select(r => r.code));
+
+        Screen.Tap(page, "Especialidades");
+        Assert.True(specialties.IsVisible);
+        Assert.False(domains.IsVisible);
+        specialties.SelectedItem = "Pediatría";
+        Assert.Equal(new[] { "1211", "0004" }, Catalogue.Groups<NocDetail>(list).SelectMany(g => g.Rows).Select(r => r.code));
+
+        Screen.Tap(page, "Cód/etiqueta");
+        Assert.True(page.FindByName<SearchBar>("searchBar").IsVisible);
+        Assert.Equal(4, Catalogue.Titles<NocDetail>(list).Count);
+    }
+
+    [Fact]
+    public async Task NocDetailHidesTheSecondScaleOnlyWhenItIsEmpty()
+    {
+        var (_, withScale) = await Catalogue.Open(() => new NocDetailPag("1211"));
+        Assert.Equal("Nivel de ansiedad", ((NocDetail)withScale.BindingContext).resultado);
+        Assert.True(withScale.FindByName<StackLayout>("Escala2Section").IsVisible);
+
+        var (_, withoutScale) = await Catalogue.Open(() => new NocDetailPag("0402"));
+        Assert.False(withoutScale.FindByName<StackLayout>("Escala2Section").IsVisible);
+    }
+
+    [Fact]
+    public async Task NocEnlaceListsTheRowsOfADiagnosisAndATapOpensTheDetail()
+    {
+        var (phone, page) = await Catalogue.Open(() => new NocEnlacePag("00146"));
+        Assert.Equal(new[] { "1211", "0004" }, page.NocEnlaceItems.Select(i => i.code));
+
+        Screen.Tap(page, "Sueño");
+        await Phone.WaitUntil(() => phone.CurrentPage is NocDetailPag { BindingContext: NocDetail { code: "0004" } });
+
+        var (_, all) = await Catalogue.Open(() => new NocEnlacePag());
+        Assert.Equal(3, all.NocEnlaceItems.Count);
+    }
+}
+
+public class NicTests
+{
+    [Fact]
+    public async Task NicListsOneRowPerCodeAndARowOpensItsDetail()
+    {
+        var (phone, page) = await Catalogue.Open(() => new Nic());
+        var list = page.FindByName<ListView>("NicListView");
+
+        var groups = Catalogue.Groups<NicDetail>(list);
+        Assert.Equal(new[] { "D", "M", "O" }, groups.Select(g => g.Title));
+        Assert.Equal(new[] { "5820", "1850", "3320" }, groups.SelectMany(g => g.Rows).Select(r => r.code));
+
+        Screen.Tap(page, "Oxigenoterapia");
+        var detail = Assert.IsType<NicDetailPag>(phone.CurrentPage);
+        await Phone.WaitUntil(() => detail.BindingContext is NicDetail { code: "3320", intervention: "Oxigenoterapia" });
+    }
+
+    [Fact]
+    public async Task NicSearchesByInterventionOrCode()
+    {
+        var (_, page) = await Catalogue.Open(() => new Nic());
+        var list = page.FindByName<ListView>("NicListView");
+
+        Catalogue.Search(page, "sueño");
+        Assert.Equal(new[] { "1850" }, Catalogue.Groups<NicDetail>(list).SelectMany(g => g.Rows).Select(r => r.code));
+        Catalogue.Search(page, "332");
+        Assert.Equal(new[] { "3320" }, Catalogue.Groups<NicDetail>(list).SelectMany(g => g.Rows).Select(r => r.code));
+    }
+}
+
+public class PlaceTests
+{
+    [Fact]
+    public async Task PlacesAreGroupedByDomainOncePerDiseaseAndARowOpensTheCarePlan()
+    {
+        var (phone, page) = await Catalogue.Open(() => new Place());
+        var list = page.FindByName<ListView>("PlaceListView");
+
+        var groups = Catalogue.Groups<PlaceDetail>(list);
+        Assert.Equal(new[] { "9 Afrontamiento/tolerancia al estrés", "3 Eliminación e intercambio" }, groups.Select(g => g.Title));
+        Assert.Equal(new[] { "Ansiedad preoperatoria", "Neumonía" }, groups.SelectMany(g => g.Rows).Select(r => r.Enfermedad));
+
+        Screen.Tap(page, "Neumonía");
+        var detail = Assert.IsType<PlaceDetailPage>(phone.CurrentPage);
+        var screen = Screen.Render(detail);
+        Assert.Contains("Deterioro del intercambio de gases", screen);
+        Assert.Contains("Estado respiratorio: intercambio gaseoso", screen);
+        Assert.Contains("Oxigenoterapia", screen);
+        Assert.Contains("Monitorización respiratoria", screen);
+    }
+
+    [Fact]
+    public async Task PlacesSearchByDiseaseOrDiagnosis()
+    {
+        var (_, page) = await Catalogue.Open(() => new Place());
+        var list = page.FindByName<ListView>("PlaceListView");
+
+        Catalogue.Search(page, "patrón respiratorio");
+        Assert.Equal("00032", Catalogue.Groups<PlaceDetail>(list).Single().Rows.Single().Nanda.Codigo);
+        Catalogue.Search(page, "neumo");
+        Assert.Equal(2, Catalogue.Groups<PlaceDetail>(list).Single(g => g.Title == "N").Rows.Count);
+    }
+}
+
+public class DrugListTests
+{
+    [Fact]
+    public async Task MedicamentosListsOneRowPerNameSearchesAndOpensTheDetail()
+    {
+        var (phone, page) = await Catalogue.Open(() => new Medicamentos());
+        var list = page.FindByName<ListView>("MedicamentosListView");
+
+        var groups = Catalogue.Groups<MedicamentoDetail>(list);
+        Assert.Equal(new[] { "A", "M" }, groups.Select(g => g.Title));
+        Assert.Equal(new[] { "Amlodipino", "Amoxicilina", "Metformina" }, groups.SelectMany(g => g.Rows).Select(r => r.Name));
+
+        Catalogue.Search(page, "METF");
+        Assert.Equal("Metformina", Catalogue.Groups<MedicamentoDetail>(list).Single().Rows.Single().Name);
+        Screen.Tap(page, "Metformina");
+        var detail = Assert.IsType<MedicamentosDetail>(phone.CurrentPage);
+        Assert.Equal("Metformina", detail.Title);
+        Assert.Contains("850 mg cada 12 horas", Screen.Render(detail));
+    }
+
+    [Fact]
+    public async Task PrescripcionGroupsByGroupSearchesByNameOrKeyAndOpensTheDetail()
+    {
+        var (phone, page) = await Catalogue.Open(() => new Prescripcion());
+        var list = page.FindByName<ListView>("termsListView");
+
+        Assert.Equal(new[] { "Analgésicos", "Electrolitos" }, Catalogue.Titles<PrescripcionDetailles>(list));
+        Catalogue.Search(page, "3623");
+        Assert.Equal("Sales de rehidratación oral", Catalogue.Groups<PrescripcionDetailles>(list).Single().Rows.Single().Name);
+        Catalogue.Search(page, "ibupro");
+        Assert.Equal("Ibuprofeno", Catalogue.Groups<PrescripcionDetailles>(list).Single().Rows.Single().Name);
+
+        Screen.Tap(page, "Ibuprofeno");
+        var detail = Assert.IsType<PrescripcionDetail>(phone.CurrentPage);
+        Assert.Contains("Úlcera péptica.", Screen.Render(detail));
+    }
+
+    [Fact]
+    public async Task VaccinesGroupByTypeSearchByNameOrDiseaseAndOpenTheDetail()
+    {
+        var (phone, page) = await Catalogue.Open(() => new Vaccines());
+        var list = page.FindByName<ListView>("VaccinesListView");
+
+        Assert.Equal(new[] { "Bacteriana", "Viral" }, Catalogue.Titles<VaccineDetail>(list));
+        Catalogue.Search(page, "sarampión");
+        Assert.Equal("Triple viral (SRP)", Catalogue.Groups<VaccineDetail>(list).Single().Rows.Single().Nombre);
+        Catalogue.Search(page, "bcg");
+        Assert.Equal("BCG", Catalogue.Groups<VaccineDetail>(list).Single().Rows.Single().Nombre);
+
+        Screen.Tap(page, "BCG");
+        var detail = Assert.IsType<VaccinesDetail>(phone.CurrentPage);
+        Assert.Contains("Dosis única al nacer", Screen.Render(detail));
+    }
+
+    [Fact]
+    public async Task FurgenciasShowsAlphabeticalOrByPathologySearchesAndOpensTheDetail()
+    {
+        var (phone, page) = await Catalogue.Open(() => new Furgencias());
+        var list = page.FindByName<ListView>("FarmacoListView");
+        await Phone.WaitUntil(() => list.ItemsSource != null);
+        Assert.Equal(new[] { "A", "F", "L", "N" }, Catalogue.Titles<FarmacoDetail>(list));
+
+        Screen.Tap(page, "patología");
+        var byPathology = Catalogue.Groups<FarmacoDetail>(list);
+        Assert.Equal(14, byPathology.Count);
+        Assert.Equal(new[] { "Labetalol" }, byPathology.Single(g => g.Title == "Ictus").Rows.Select(r => r.Nombre));
+        Catalogue.Search(page, "hipertensiva");
+        Assert.Equal(new[] { "Emergencias Hipertensivas", "Ictus" }, Catalogue.Titles<FarmacoDetail>(list));
+
+        Screen.Tap(page, "Labetalol");
+        var detail = Assert.IsType<FarmacoDetailPage>(phone.CurrentPage);
+        Assert.Equal("Labetalol", detail.Title);
+        Assert.Contains("20 mg IV lento", Screen.Render(detail));
+    }
+
+    [Fact]
+    public async Task FurgenciasAlphabeticalSearchMatchesNameOrIndications()
+    {
+        var (_, page) = await Catalogue.Open(() => new Furgencias());
+        var list = page.FindByName<ListView>("FarmacoListView");
+        await Phone.WaitUntil(() => list.ItemsSource != null);
+
+        Catalogue.Search(page, "opioides");
+        Assert.Equal("Naloxona", Catalogue.Groups<FarmacoDetail>(list).Single().Rows.Single().Nombre);
+    }
+}
+
+public class TerminologiaTests
+{
+    [Fact]
+    public async Task TermsGroupByFirstLetterSearchAndShowTheirDefinition()
+    {
+        var (phone, page) = await Catalogue.Open(() => new Terminologia());
+        var list = page.FindByName<ListView>("termsListView");
+
+        Assert.Equal(new[] { "A", "B", "C" }, Catalogue.Titles<TermDetail>(list));
+        Assert.Equal(new[] { "Apnea", "Anuria" }, Catalogue.Groups<TermDetail>(list)[0].Rows.Select(t => t.name));
+        Catalogue.Search(page, "pulso");
+        Assert.Equal("Bradicardia", Catalogue.Groups<TermDetail>(list).Single().Rows.Single().name);
+
+        Screen.Tap(page, "Bradicardia");
+        var alert = await phone.WaitForAlert("Bradicardia");
+        Assert.Equal("Frecuencia cardiaca menor de 60 latidos por minuto.", alert.Message);
+    }
+}
