@@ -279,3 +279,164 @@ public class TerminologiaTests
         Assert.Equal("Frecuencia cardiaca menor de 60 latidos por minuto.", alert.Message);
     }
 }
+
+public class ClinicalGuideTests
+{
+    static async Task<ItemViewModels> Load()
+    {
+        var guides = new ItemViewModels();
+        await Phone.WaitUntil(() => guides.Items.Count > 0);
+        return guides;
+    }
+
+    [Fact]
+    public async Task GuidesLoadAndTheSearchIgnoresAccents()
+    {
+        await Catalogue.Open(() => new ContentPage());
+        var guides = await Load();
+        Assert.Equal(2, guides.FilteredItems.Count);
+
+        guides.SearchQuery = "NEUMONIA";
+        Assert.Equal("Neumonía adquirida en la comunidad", guides.FilteredItems.Single().Name);
+        guides.SearchQuery = " ";
+        Assert.Equal(2, guides.FilteredItems.Count);
+    }
+
+    [Fact]
+    public async Task AChosenDocumentIsDownloadedToTheCacheOpenedAndLaterOpenedWithoutTheNetwork()
+    {
+        var servers = Setup.ServersOnCopy();
+        File.Copy(Path.Combine(servers.DataFolder, "algoritmosnnn.pdf"), Path.Combine(servers.DataFolder, "asmaRR.pdf"));
+        var (phone, _) = await Catalogue.Open(() => new ContentPage(), withData: false);
+        File.WriteAllText(Path.Combine(phone.AppDataDirectory, "GpcDb.json"),
+            $"[{{\"Name\":\"Asma\",\"rr\":\"{servers.DbUrl}asmaRR.pdf\",\"er\":\"{servers.DbUrl}asmaER.pdf\"}}]");
+        var guide = (await Load()).Items.Single();
+
+        phone.Answer("Referencia Rápida");
+        guide.ShowDialogCommand.Execute(null);
+
+        var cached = Path.Combine(phone.CacheDirectory, "Asma RR.pdf");
+        await Phone.WaitUntil(() => phone.Launched.Count == 1);
+        Assert.Equal(cached, phone.Launched[0]);
+        Assert.Equal(File.ReadAllBytes(Path.Combine(servers.DataFolder, "asmaRR.pdf")), File.ReadAllBytes(cached));
+        Assert.True(guide.IsDownloaded);
+        Assert.Equal(new[] { "Referencia Rápida", "Evidencias y Recomendaciones" }, phone.Alerts[0].Buttons);
+
+        servers.Dispose();
+        phone.Answer("Referencia Rápida");
+        guide.ShowDialogCommand.Execute(null);
+        await Phone.WaitUntil(() => phone.Launched.Count == 2);
+        Assert.Equal(cached, phone.Launched[1]);
+    }
+
+    [Fact]
+    public async Task AFailedDownloadAlertsAndCancelDownloadsNothing()
+    {
+        using var servers = Setup.ServersOnCopy();
+        var (phone, _) = await Catalogue.Open(() => new ContentPage(), withData: false);
+        File.WriteAllText(Path.Combine(phone.AppDataDirectory, "GpcDb.json"),
+            $"[{{\"Name\":\"Asma\",\"rr\":\"{servers.DbUrl}asmaRR.pdf\",\"er\":\"{servers.DbUrl}asmaER.pdf\"}}]");
+        var guide = (await Load()).Items.Single();
+
+        guide.ShowDialogCommand.Execute(null);
+        await Phone.WaitUntil(() => phone.Alerts.Count == 1);
+        Assert.Empty(servers.Requests);
+
+        phone.Answer("Evidencias y Recomendaciones");
+        guide.ShowDialogCommand.Execute(null);
+
+        var alert = await phone.WaitForAlert("Error");
+        Assert.Equal("No fue posible descargar el archivo.", alert.Message);
+        Assert.Empty(phone.Launched);
+        Assert.False(File.Exists(Path.Combine(phone.CacheDirectory, "Asma ER.pdf")));
+    }
+}
+
+public class MenuTests
+{
+    static async Task<(Phone, MainPage)> SubscribedMainPage()
+    {
+        var (phone, _) = await Catalogue.Open(() => new ContentPage(), withData: false);
+        await SecureStorage.SetAsync("RALBETOR_Vigencia", DateTime.Now.Date.AddDays(30).ToString("dd/MM/yyyy"));
+        var page = new MainPage();
+        await phone.Push(page);
+        return (phone, page);
+    }
+
+    [Fact]
+    public async Task TheAlgoritmosTileOpensThePdfFromTheDataFolder()
+    {
+        var (phone, page) = await SubscribedMainPage();
+        var pdf = Path.Combine(phone.AppDataDirectory, "algoritmosnnn.pdf");
+        File.Copy(Path.Combine(AppContext.BaseDirectory, "ServerData", "algoritmosnnn.pdf"), pdf);
+
+        Screen.Tap(page, "Algoritmos NNN");
+
+        await Phone.WaitUntil(() => phone.Launched.Count == 1);
+        Assert.Equal(pdf, phone.Launched[0]);
+    }
+
+    [Fact]
+    public async Task TheAlgoritmosTileWithoutThePdfAlerts()
+    {
+        var (phone, page) = await SubscribedMainPage();
+
+        Screen.Tap(page, "Algoritmos NNN");
+
+        var alert = await phone.WaitForAlert("Error");
+        Assert.Equal("El archivo no se encuentra en el almacenamiento local.", alert.Message);
+        Assert.Empty(phone.Launched);
+    }
+
+    [Theory]
+    [InlineData("searchx", typeof(MainPage))]
+    [InlineData("iach", typeof(CGpt))]
+    [InlineData("places", typeof(Place))]
+    public async Task DiagnosticsListHeaderButtonsOpenTheirPages(string image, Type opened)
+    {
+        var (phone, page) = await Catalogue.Open(() => new DiagnosticsListPage());
+
+        Assert.True(Screen.Tap(page, image));
+
+        await Phone.WaitUntil(() => phone.CurrentPage.GetType() == opened);
+    }
+}
+
+public class MissingFileTests
+{
+    [Theory]
+    [InlineData("Noc", "El archivo cifrado 'nsistemoc.json.enc' no se encontró en almacenamiento local.")]
+    [InlineData("NocDetailPag", "No se encontró el archivo 'nsistemoc.json.enc' en almacenamiento local.")]
+    [InlineData("NocEnlacePag", "No se encontró el archivo 'noChOs.json.enc' en almacenamiento local.")]
+    [InlineData("Nic", "El archivo cifrado 'nsistemic.json.enc' no se encontró en almacenamiento local.")]
+    [InlineData("NicDetailPag", "No se encontró el archivo 'nsistemic.json.enc' en almacenamiento local.")]
+    [InlineData("Place", "El archivo 'PlacesDb.json' no se encontró en almacenamiento local.")]
+    [InlineData("Medicamentos", "El archivo 'Drugs.json' no se encontró en almacenamiento local.")]
+    [InlineData("Prescripcion", "El archivo 'prescripcionenfermera.json' no se encontró en almacenamiento local.")]
+    [InlineData("Vaccines", "El archivo 'Vaccines.json' no se encontró en almacenamiento local.")]
+    [InlineData("Furgencias", "No se encontró el archivo de base de datos necesario: farmacos.json")]
+    [InlineData("Terminologia", "El archivo 'Terminos.json' no se encontró en almacenamiento local.")]
+    public async Task EachCatalogueAlertsWhenItsFileIsMissing(string pageName, string message)
+    {
+        var (phone, _) = await Catalogue.Open<Page>(() => pageName switch
+        {
+            "NocDetailPag" => new NocDetailPag("1211"),
+            "NicDetailPag" => new NicDetailPag("3320"),
+            _ => (Page)Activator.CreateInstance(typeof(Noc).Assembly.GetType("Ralbetor." + pageName)),
+        }, withData: false);
+
+        var alert = await phone.WaitForAlert("Error");
+        Assert.Equal(message, alert.Message);
+    }
+
+    [Fact]
+    public async Task TheClinicalGuidesAlertWhenTheirFileIsMissing()
+    {
+        var (phone, _) = await Catalogue.Open(() => new ContentPage(), withData: false);
+
+        new ItemViewModels();
+
+        var alert = await phone.WaitForAlert("Aviso");
+        Assert.StartsWith("No se encontró GpcDb.json en almacenamiento interno.", alert.Message);
+    }
+}
