@@ -83,7 +83,7 @@ public class BasePageTests
         new BasePage();
 
         await Phone.WaitUntil(() => servers.Count("/portal/log/pruebas/comprobarcambio.php") == 1);
-        await Task.Delay(300);
+        await phone.WaitForAlert("Listo");
         Assert.Equal("12345", await SecureStorage.GetAsync("RALBETOR_Index"));
         Assert.Equal("2020-01-01 00:00:00", await SecureStorage.GetAsync("RALBETOR_Tiempo"));
     }

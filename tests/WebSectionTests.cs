@@ -5,9 +5,12 @@ public class WebSectionTests
 {
     static async Task<(Phone, Page)> Open(string pageName)
     {
-        var (phone, page) = await Catalogue.Open(
-            () => (Page)Activator.CreateInstance(typeof(BasePage).Assembly.GetType("Ralbetor." + pageName)), withData: false);
-        return (phone, page);
+        // BasePage's data is present and checked this week, so it starts no download.
+        return await Catalogue.Open(() =>
+        {
+            Preferences.Set("LastUpdateCheck", DateTime.Now);
+            return (Page)Activator.CreateInstance(typeof(BasePage).Assembly.GetType("Ralbetor." + pageName));
+        }, withData: pageName == "BasePage");
     }
 
     static WebView Web(Page page) => page.FindByName<WebView>("webView");
