@@ -31,6 +31,6 @@ while ((line = Console.ReadLine()) != null)
     // The app's handlers are async: give them a moment to finish.
     await Task.Delay(500);
     foreach (var alert in phone.Alerts.Skip(alertsBefore))
-        Console.WriteLine($"[Alerta] {alert.Title}: {alert.Message} {string.Join(" / ", alert.Buttons)}");
+        Console.WriteLine($"[Alerta] {alert.Title}: {alert.Message ?? string.Join(" / ", alert.Buttons)}");
     Console.WriteLine(Screen.Render(phone.CurrentPage));
 }
