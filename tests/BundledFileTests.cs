@@ -59,12 +59,14 @@ public class HomePageTests
 
 public class CalculatorTests
 {
-    /// <summary>The page's own script, run without a document.</summary>
+    /// <summary>The page's own script after the shared one, run without a document.</summary>
     static Engine Load(string file)
     {
-        var html = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "HtmlFiles", file));
+        var folder = Path.Combine(AppContext.BaseDirectory, "HtmlFiles");
+        var html = File.ReadAllText(Path.Combine(folder, file));
+        Assert.Contains("<script src=\"calculadora.js\"></script>", html);
         var script = Regex.Match(html, "<script>(.*)</script>", RegexOptions.Singleline).Groups[1].Value;
-        return new Engine().Execute(script);
+        return new Engine().Execute(File.ReadAllText(Path.Combine(folder, "calculadora.js"))).Execute(script);
     }
 
     static string Result(Engine page, params string[] fields) =>
