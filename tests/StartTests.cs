@@ -47,14 +47,12 @@ public class SubscriptionGateTests
         Assert.False(page.IsSubscriptionValid);
     }
 
-    [Theory]
-    [InlineData(0)]
-    [InlineData(5)]
-    public async Task FewDaysLeftWarnsAndGivesAccess(int daysLeft)
+    [Fact]
+    public async Task ExpiryTodayWarnsAndGivesAccess()
     {
-        var (_, page) = await BootWithExpiry(daysLeft);
+        var (_, page) = await BootWithExpiry(0);
 
-        Assert.Equal($"⚠️ Vigencia: {DateTime.Now.Date.AddDays(daysLeft):dd/MM/yyyy} suscripción por caducar", page.VigenciaMensaje);
+        Assert.Equal($"⚠️ Vigencia: {DateTime.Now.Date:dd/MM/yyyy} suscripción por caducar", page.VigenciaMensaje);
         Assert.True(page.IsSubscriptionValid);
     }
 

@@ -15,7 +15,6 @@ public record Alert(string Title, string Message, string Accept, string Cancel, 
 
 public sealed class Phone
 {
-    static readonly object Sync = new();
     static bool _patched;
 
     readonly PhoneLauncher _launcher = new();
@@ -76,29 +75,26 @@ public sealed class Phone
     /// </summary>
     public static Phone Boot(string root = null)
     {
-        lock (Sync)
+        var phone = new Phone();
+        root ??= Directory.CreateTempSubdirectory("ralbetor-phone-").FullName;
+        phone.InstallServices(root);
+
+        var mauiApp = MauiProgram.CreateMauiApp();
+        phone.App = (Application)mauiApp.Services.GetRequiredService<IApplication>();
+        phone.Window = (Window)((IApplication)phone.App).CreateWindow(null);
+        phone.AttachAlerts();
+
+        var navigation = phone.Navigation;
+        navigation.IsPlatformEnabled = true;
+        // Without a platform handler NavigationPage raises no Pushed or Popped; its
+        // CurrentPage still changes with every push and pop.
+        navigation.PropertyChanged += (s, e) =>
         {
-            var phone = new Phone();
-            root ??= Directory.CreateTempSubdirectory("ralbetor-phone-").FullName;
-            phone.InstallServices(root);
-
-            var mauiApp = MauiProgram.CreateMauiApp();
-            phone.App = (Application)mauiApp.Services.GetRequiredService<IApplication>();
-            phone.Window = (Window)((IApplication)phone.App).CreateWindow(null);
-            phone.AttachAlerts();
-
-            var navigation = phone.Navigation;
-            navigation.IsPlatformEnabled = true;
-            // Without a platform handler NavigationPage raises no Pushed or Popped; its
-            // CurrentPage still changes with every push and pop.
-            navigation.PropertyChanged += (s, e) =>
-            {
-                if (e.PropertyName == nameof(NavigationPage.CurrentPage))
-                    phone.Shown(navigation.CurrentPage);
-            };
-            phone.Shown(navigation.CurrentPage);
-            return phone;
-        }
+            if (e.PropertyName == nameof(NavigationPage.CurrentPage))
+                phone.Shown(navigation.CurrentPage);
+        };
+        phone.Shown(navigation.CurrentPage);
+        return phone;
     }
 
     /// <summary>Pushes a page as the app's own PushAsync does.</summary>
