@@ -59,14 +59,14 @@ public class HomePageTests
 
 public class CalculatorTests
 {
-    /// <summary>The page's own script after the shared one, run without a document.</summary>
+    /// <summary>The page's scripts, in their order, run without a document.</summary>
     static Engine Load(string file)
     {
         var folder = Path.Combine(AppContext.BaseDirectory, "HtmlFiles");
-        var html = File.ReadAllText(Path.Combine(folder, file));
-        Assert.Contains("<script src=\"calculadora.js\"></script>", html);
-        var script = Regex.Match(html, "<script>(.*)</script>", RegexOptions.Singleline).Groups[1].Value;
-        return new Engine().Execute(File.ReadAllText(Path.Combine(folder, "calculadora.js"))).Execute(script);
+        var engine = new Engine();
+        foreach (Match script in Regex.Matches(File.ReadAllText(Path.Combine(folder, file)), "<script( src=\"([^\"]+)\")?>(.*?)</script>", RegexOptions.Singleline))
+            engine.Execute(script.Groups[2].Success ? File.ReadAllText(Path.Combine(folder, script.Groups[2].Value)) : script.Groups[3].Value);
+        return engine;
     }
 
     static string Result(Engine page, params string[] fields) =>
