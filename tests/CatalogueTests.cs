@@ -86,6 +86,19 @@ public class NocTests
     }
 
     [Fact]
+    public async Task NocSearchAndPickersLeaveOutARecordWithABlankResult()
+    {
+        var (_, page) = await Catalogue.Open(() => new Noc());
+        var list = page.FindByName<ListView>("NocListView");
+
+        Catalogue.Search(page, "99");
+        Assert.Empty(Catalogue.Groups<NocDetail>(list));
+        Screen.Tap(page, "Dominios");
+        page.FindByName<Picker>("pickerOption1").SelectedItem = "1 Salud funcional";
+        Assert.Equal(new[] { "0004" }, Catalogue.Groups<NocDetail>(list).SelectMany(g => g.Rows).Select(r => r.code));
+    }
+
+    [Fact]
     public async Task NocDetailHidesTheSecondScaleOnlyWhenItIsEmpty()
     {
         var (_, withScale) = await Catalogue.Open(() => new NocDetailPag("1211"));
@@ -125,6 +138,7 @@ public class NicTests
         Screen.Tap(page, "Oxigenoterapia");
         var detail = Assert.IsType<NicDetailPag>(phone.CurrentPage);
         await Phone.WaitUntil(() => detail.BindingContext is NicDetail { code: "3320", intervention: "Oxigenoterapia" });
+        Assert.Contains("Especialidades de Enfermería: Cuidados críticos, Neonatal, Pediátrica", Screen.Render(detail));
     }
 
     [Fact]
@@ -137,6 +151,16 @@ public class NicTests
         Assert.Equal(new[] { "1850" }, Catalogue.Groups<NicDetail>(list).SelectMany(g => g.Rows).Select(r => r.code));
         Catalogue.Search(page, "332");
         Assert.Equal(new[] { "3320" }, Catalogue.Groups<NicDetail>(list).SelectMany(g => g.Rows).Select(r => r.code));
+    }
+
+    [Fact]
+    public async Task NicSpecialtyPickerFiltersOnTheSpecialties()
+    {
+        var (_, page) = await Catalogue.Open(() => new Nic());
+        var list = page.FindByName<ListView>("NicListView");
+
+        page.FindByName<Picker>("pickerOption2").SelectedItem = "Pediátrica";
+        Assert.Equal(new[] { "5820", "3320" }, Catalogue.Groups<NicDetail>(list).SelectMany(g => g.Rows).Select(r => r.code));
     }
 }
 

@@ -196,7 +196,7 @@ namespace Ralbetor
                 {
                     var filteredItems = _nicDetails
                         .Where(n => !string.IsNullOrWhiteSpace(n.intervention) &&
-                                    n.definicion.Split(',').Any(especialidad => especialidad.Trim().Equals(selectedItem, StringComparison.OrdinalIgnoreCase)))
+                                    n.especialidad.Split(',').Any(especialidad => especialidad.Trim().Equals(selectedItem, StringComparison.OrdinalIgnoreCase)))
                         .OrderBy(n => n.intervention) // Ordenar por intervención
                         .GroupBy(n => n.intervention.Substring(0, 1).ToUpper()) // Agrupar por la primera letra
                         .Select(g => new GroupedNicDetail(g.Key, g.ToList())) // Crear objetos GroupedNicDetail manualmente

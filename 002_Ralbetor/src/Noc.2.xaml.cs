@@ -113,10 +113,8 @@ public partial class Noc : ContentPage
             return;
         }
 
-        // The first letter is taken from resultado, so a null or empty resultado in the full list
-        // throws here.
         var filteredGroupedItems = _nocDetails
-            .Where(n => n.resultado.ToLower().Contains(searchText) || n.code.ToLower().Contains(searchText))
+            .Where(n => !string.IsNullOrWhiteSpace(n.resultado) && (n.resultado.ToLower().Contains(searchText) || n.code.ToLower().Contains(searchText)))
             .OrderBy(n => n.resultado)
             .GroupBy(n => n.resultado.Substring(0, 1).ToUpper())
             .Select(g => new GroupedNocDetail(g.Key, g.ToList()));
@@ -182,7 +180,7 @@ public partial class Noc : ContentPage
             {
                 // Filter by Dominio
                 filteredData = _nocDetails
-                    .Where(n => n.dominio == selectedItem)
+                    .Where(n => !string.IsNullOrWhiteSpace(n.resultado) && n.dominio == selectedItem)
                     .OrderBy(n => n.resultado)
                     .GroupBy(n => n.resultado.Substring(0, 1).ToUpper())
                     .Select(g => new GroupedNocDetail(g.Key, g.ToList()))
@@ -192,7 +190,7 @@ public partial class Noc : ContentPage
             {
                 // Filter by Especialidad within the comma-separated values
                 filteredData = _nocDetails
-                    .Where(n => n.especialidad.Split(',').Any(especialidad => especialidad.Trim().Equals(selectedItem, StringComparison.OrdinalIgnoreCase)))
+                    .Where(n => !string.IsNullOrWhiteSpace(n.resultado) && n.especialidad.Split(',').Any(especialidad => especialidad.Trim().Equals(selectedItem, StringComparison.OrdinalIgnoreCase)))
                     .OrderBy(n => n.resultado)
                     .GroupBy(n => n.resultado.Substring(0, 1).ToUpper())
                     .Select(g => new GroupedNocDetail(g.Key, g.ToList()))

@@ -9,6 +9,7 @@ namespace Ralbetor.Models
         public string edition { get; set; }
         public string intervention { get; set; }
         public string definicion { get; set; }
+        public string especialidad { get; set; }
         public string actividades { get; set; }
     }
 }
