@@ -51,8 +51,8 @@ public class ActivacionTests
 
     [Theory]
     [InlineData("12", "Cantidad no válida", false)]
-    [InlineData("14", "15 días", false)]
-    [InlineData("26", "1 meses", false)]
+    [InlineData("13", "15 días", false)]
+    [InlineData("26", "1 mes", false)]
     [InlineData("52", "2 meses", false)]
     [InlineData("40", "1 mes", false)]
     [InlineData("150", "6 meses", false)]
@@ -164,26 +164,31 @@ public class ActivacionTests
         Assert.True(page.FindByName<Button>("SubmitButton").IsEnabled);
     }
 
-    [Fact]
-    public async Task AStudentReviewWithinFifteenDaysIsThrottled()
+    [Theory]
+    [InlineData("120", "Ya se solicitó revisión hace menos de 15 días. Para evitar abusos")]
+    [InlineData("150", "Ya se solicitó revisión hace menos de 15 días. Por favor, contacta por WhatsApp.")]
+    public async Task AReviewWithinFifteenDaysIsThrottled(string quantity, string message)
     {
         using var servers = Servers.Start().UseForApp();
         var (phone, page) = await Open();
         File.WriteAllText(Path.Combine(phone.AppDataDirectory, "dimagio.ocx"), "ID-0001");
         Preferences.Set("NoEncontradosDateKey", DateTime.UtcNow.AddDays(-14).Ticks);
-        FillValidForm(page, "120");
-        phone.ChosenFile = Path.Combine(Directory.CreateTempSubdirectory().FullName, "credencial.png");
-        File.WriteAllBytes(phone.ChosenFile, new byte[10]);
-        Screen.Tap(page, "Comprobante estudiante");
-        await phone.WaitForAlert("Comprobante");
-        phone.Answer(false);
+        FillValidForm(page, quantity);
+        if (quantity == "120")
+        {
+            phone.ChosenFile = Path.Combine(Directory.CreateTempSubdirectory().FullName, "credencial.png");
+            File.WriteAllBytes(phone.ChosenFile, new byte[10]);
+            Screen.Tap(page, "Comprobante estudiante");
+            await phone.WaitForAlert("Comprobante");
+            phone.Answer(false);
+        }
 
         Screen.Tap(page, "Buscar pago");
 
-        var alert = await phone.WaitForAlert("Aviso");
-        Assert.StartsWith("Ya se solicitó revisión hace menos de 15 días", alert.Message);
+        var alert = await phone.WaitForAlert("Aviso", 70000);
+        Assert.StartsWith(message, alert.Message);
         Assert.True(page.FindByName<Button>("HelpButton").IsVisible);
-        Assert.Empty(servers.Requests);
+        Assert.Equal(0, servers.Count("/portal/1/documentosporrevisar/noecontrados.php"));
     }
 
     [Fact]

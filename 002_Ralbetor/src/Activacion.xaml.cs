@@ -178,7 +178,7 @@ namespace Ralbetor
          if ((qty % 26) == 0 && qty >= 26)
          {
             decimal months = qty / 26;
-            LeyendaLabel.Text = $"{months} meses";
+            LeyendaLabel.Text = months == 1 ? "1 mes" : $"{months} meses";
             LeyendaLabel.IsVisible = true;
             return;
          }
@@ -188,7 +188,7 @@ namespace Ralbetor
             LeyendaLabel.IsVisible = true;
             return;
          }
-         if (qty > 13 && qty < 26)
+         if (qty >= 13 && qty < 26)
          {
             LeyendaLabel.Text = "15 días";
             LeyendaLabel.IsVisible = true;
@@ -376,7 +376,7 @@ namespace Ralbetor
             else
             {
                ShowHelpButton(true);
-               await DisplayAlert("Aviso", "Ya se solicitó revisión hace menos de 30 días. Por favor, contacta por WhatsApp.", "Aceptar");
+               await DisplayAlert("Aviso", "Ya se solicitó revisión hace menos de 15 días. Por favor, contacta por WhatsApp.", "Aceptar");
             }
          }
          EndSearch();
