@@ -78,6 +78,8 @@ public static class Screen
 
     static IEnumerable<Element> Walk(Element element)
     {
+        if (element is VisualElement { IsVisible: false })
+            yield break;
         yield return element;
         if (element is ListView)
             yield break;
@@ -90,8 +92,6 @@ public static class Screen
     {
         foreach (var element in Walk(root))
         {
-            if (element is VisualElement { IsVisible: false })
-                continue;
             switch (element)
             {
                 case Label label:
