@@ -188,7 +188,7 @@ public class ActivacionTests
         var alert = await phone.WaitForAlert("Aviso", 70000);
         Assert.StartsWith(message, alert.Message);
         Assert.True(page.FindByName<Button>("HelpButton").IsVisible);
-        Assert.Equal(0, servers.Count("/portal/1/documentosporrevisar/noecontrados.php"));
+        Assert.Equal(Enumerable.Repeat("/portal/1/concretacion.php", quantity == "120" ? 0 : 5), servers.Requests);
     }
 
     [Fact]
