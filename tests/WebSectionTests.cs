@@ -107,10 +107,35 @@ public class WebSectionTests
 
         foreach (var link in links.Append("https://portal.example/app/otra.php"))
             Navigated(page, link);
+        // The web view can't load an app's own scheme, so such a link ends as a failed navigation.
+        var appLinks = new[] { links[1], links[3] };
+        foreach (var link in appLinks)
+            Navigated(page, link, WebNavigationResult.Failure);
 
-        await Phone.WaitUntil(() => phone.Launched.Count == links.Length);
-        Assert.Equal(links.Select(l => new Uri(l).ToString()), phone.Launched);
-        Assert.IsType<WebView>(Web(page));
+        await Phone.WaitUntil(() => phone.Launched.Count == links.Length + appLinks.Length);
+        Assert.Equal(links.Concat(appLinks).Select(l => new Uri(l).ToString()), phone.Launched);
+        Assert.Null(Shown(page));
+    }
+
+    [Theory]
+    [InlineData("AcercaDe")]
+    [InlineData("Celebridades")]
+    [InlineData("Escalas")]
+    [InlineData("Tiktok")]
+    [InlineData("Quirurgica")]
+    [InlineData("Procedimientos")]
+    [InlineData("BasePage")]
+    public async Task AfterAFailedNavigationTheWebViewReturnsWhenThePageAppearsAgain(string pageName)
+    {
+        using var servers = Servers.Start().UseForApp();
+        var (phone, page) = await Open(pageName);
+        Navigated(page, Address(page), WebNavigationResult.Failure);
+        Assert.NotNull(Shown(page));
+
+        await phone.Push(new ContentPage());
+        await phone.Back();
+
+        Assert.Same(Web(page).Parent, ((ContentPage)page).Content);
     }
 
     [Theory]

@@ -20,6 +20,8 @@ namespace Ralbetor
 
         private void LoadPage()
         {
+            // Shows the WebView again where a message had replaced it.
+            Content = (View)webView.Parent;
             webView.Source = $"https://ralbetor.example/app/contacto.php";
         }
 
@@ -46,9 +48,10 @@ namespace Ralbetor
 
         private async void OnNavigated(object sender, WebNavigatedEventArgs e)
         {
-            // Any failed navigation is treated as having no connection and replaces the whole page
-            // with a message.
-            if (e.Result != WebNavigationResult.Success)
+            // A failed navigation is treated as having no connection and replaces the whole page
+            // with a message, except for a WhatsApp or Telegram link: the WebView can't load those
+            // schemes, so they go on to the external-link check.
+            if (e.Result != WebNavigationResult.Success && !e.Url.StartsWith("whatsapp://") && !e.Url.StartsWith("tg:"))
             {
                 ShowNoInternetMessage();
                 return;
@@ -69,8 +72,7 @@ namespace Ralbetor
             // Content is swapped on the main thread because it changes the UI.
             MainThread.BeginInvokeOnMainThread(() =>
             {
-                // The WebView is gone after this, so later appearances set the source on a WebView
-                // that is no longer shown.
+                // LoadPage brings the WebView back the next time the page appears.
                 this.Content = noInternetLabel;
             });
         }
@@ -79,8 +81,8 @@ namespace Ralbetor
         {
             try
             {
-                // Matching is checked after navigation has succeeded, so a matching page has
-                // already loaded in the WebView by the time it is also opened outside the app.
+                // Matching is checked once navigation has ended, so a matching page that loaded has
+                // already been shown in the WebView by the time it is also opened outside the app.
                 if (url.Contains("facebook"))
                 {
                     await Launcher.OpenAsync(new Uri(url));

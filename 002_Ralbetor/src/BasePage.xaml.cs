@@ -216,6 +216,9 @@ namespace Ralbetor
         /// </summary>
         private void LoadPage()
         {
+            // Vuelve a mostrar el WebView si el mensaje de error lo había reemplazado
+            Content = (View)webView.Parent;
+
             // Establece la URL del RALBETOR en el WebView
             webView.Source = "https://portal.example/app/app2025.php";
         }
@@ -271,11 +274,12 @@ namespace Ralbetor
         /// </summary>
         private async void OnNavigated(object sender, WebNavigatedEventArgs e)
         {
-            // Si el resultado no es exitoso, significa que no hay internet.
-            if (e.Result != WebNavigationResult.Success)
+            // Si el resultado no es exitoso, significa que no hay internet, salvo en un enlace de
+            // WhatsApp o Telegram: el WebView no carga esos esquemas y se abren en su app.
+            if (e.Result != WebNavigationResult.Success && !e.Url.StartsWith("whatsapp://") && !e.Url.StartsWith("tg:"))
             {
                 // This replaces the whole page content, which removes the WebView and the
-                // indicator from the layout. Later navigations have nowhere to show.
+                // indicator from the layout until LoadPage brings them back on appearing.
                 ShowNoInternetMessage(); // Llama al método que muestra el mensaje de error
                 return;
             }

@@ -16,6 +16,8 @@ public partial class Celebridades : ContentPage
     // Carga la página
     private void LoadPage()
     {
+        // Vuelve a mostrar la WebView si un mensaje la había reemplazado
+        Content = (View)webView.Parent;
         webView.Source = "https://portal.example/app/imagenes/fama/celebridades.php";
     }
 
@@ -44,8 +46,10 @@ public partial class Celebridades : ContentPage
     // Evento cuando la WebView finaliza la navegación
     private async void OnNavigated(object sender, WebNavigatedEventArgs e)
     {
-        // Any failed navigation, not only a lost connection, swaps in the offline message.
-        if (e.Result != WebNavigationResult.Success)
+        // Any failed navigation, not only a lost connection, swaps in the offline message, except
+        // for a WhatsApp or Telegram link: the web view can't load those schemes, so they go on to
+        // the external-link check.
+        if (e.Result != WebNavigationResult.Success && !e.Url.StartsWith("whatsapp://") && !e.Url.StartsWith("tg:"))
         {
             ShowNoInternetMessage();
         }
@@ -66,7 +70,7 @@ public partial class Celebridades : ContentPage
             HorizontalTextAlignment = TextAlignment.Center
         };
 
-        // After this swap the web view is no longer shown until the page is created again.
+        // After this swap the web view is no longer shown until the page appears again.
         MainThread.BeginInvokeOnMainThread(() =>
         {
             this.Content = noInternetLabel; // Reemplaza la vista para mostrar el mensaje
@@ -79,7 +83,7 @@ public partial class Celebridades : ContentPage
         try
         {
             // Matching is by substring or prefix on the whole URL, so any address containing these
-            // words is opened externally after the web view has already navigated to it.
+            // words is opened externally once the web view's navigation to it has ended.
             if (url.Contains("facebook"))
             {
                 await Launcher.OpenAsync(new Uri(url));

@@ -26,6 +26,8 @@ public partial class Escalas : ContentPage
         {
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
+                // Shows the WebView again where a notice had replaced it.
+                Content = (View)webView.Parent;
                 webView.Source = "https://app.example/app2/escalas/Escalas1.php";
             }
             else
@@ -56,8 +58,9 @@ public partial class Escalas : ContentPage
         private async void OnNavigated(object sender, WebNavigatedEventArgs e)
         {
             // A failed load is reported as offline or as a missing file, depending on connectivity
-            // at the moment it fails.
-            if (e.Result != WebNavigationResult.Success)
+            // at the moment it fails; a WhatsApp or Telegram link, which the WebView can't load,
+            // goes on to the external-link check.
+            if (e.Result != WebNavigationResult.Success && !e.Url.StartsWith("whatsapp://") && !e.Url.StartsWith("tg:"))
             {
                 if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                 {
@@ -70,7 +73,7 @@ public partial class Escalas : ContentPage
                 return;
             }
 
-            // Only successful navigations reach the external-link check.
+            // Only successful navigations and app links reach the external-link check.
             await HandleExternalLinks(e.Url);
         }
 

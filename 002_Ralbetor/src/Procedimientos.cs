@@ -22,6 +22,8 @@ namespace Ralbetor
         // Load the website
         private void LoadPage()
         {
+            // Show the browser again where a message had replaced it
+            Content = (View)webView.Parent;
             webView.Source = "https://ralbetor.example/app/procedimientos.php";
         }
 
@@ -48,22 +50,24 @@ namespace Ralbetor
         // Handle navigation events
         private async void OnNavigated(object sender, WebNavigatedEventArgs e)
         {
-            if (e.Result != WebNavigationResult.Success)
+            // The browser can't load a WhatsApp or Telegram link, so its failure goes on to the
+            // link check.
+            if (e.Result != WebNavigationResult.Success && !e.Url.StartsWith("whatsapp://") && !e.Url.StartsWith("tg:"))
             {
                 ShowNoInternetMessage();
                 return;
             }
 
             // Links are checked only after the browser has finished navigating, so a matching page
-            // has already loaded inside the app when it is also opened outside.
+            // that loaded is already inside the app when it is also opened outside.
             await HandleExternalLinks(e.Url);
         }
 
         // Show message when there is no internet
         private void ShowNoInternetMessage()
         {
-            // Replaces the whole page content, including the browser, so a later reload on
-            // appearing cannot bring the page back.
+            // Replaces the whole page content, including the browser, until LoadPage brings the
+            // browser back when the page appears again.
             var noInternetLabel = new Label
             {
                 Text = "Estás sin internet\nLas secciones:\n✔️ Guías de práctica clínica\n✔️ Celebridades\n✔️ Contacto\n\nNo estarán disponibles ya que requieren conexión a internet.\n\nBonita guarda mi nurse del alma ❤️🥰",

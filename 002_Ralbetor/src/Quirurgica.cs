@@ -21,6 +21,8 @@ namespace Ralbetor
         // Load the website
         private void LoadPage()
         {
+            // Show the browser again where a message had replaced it
+            Content = (View)webView.Parent;
             webView.Source = "https://ralbetor.example/app/juegoquirurgica.php";
         }
 
@@ -48,15 +50,16 @@ namespace Ralbetor
         private async void OnNavigated(object sender, WebNavigatedEventArgs e)
         {
             // Any result other than Success, including a cancelled navigation, swaps the browser
-            // out for the offline notice.
-            if (e.Result != WebNavigationResult.Success)
+            // out for the offline notice, except for a WhatsApp or Telegram link: the browser can't
+            // load those schemes, so they go on to the link check.
+            if (e.Result != WebNavigationResult.Success && !e.Url.StartsWith("whatsapp://") && !e.Url.StartsWith("tg:"))
             {
                 ShowNoInternetMessage();
                 return;
             }
 
-            // Only successful navigations reach the link check, so an address that failed to load
-            // is never opened outside.
+            // Only successful navigations and app links reach the link check, so any other address
+            // that failed to load is never opened outside.
             await HandleExternalLinks(e.Url);
         }
 

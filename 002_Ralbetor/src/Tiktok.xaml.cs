@@ -15,6 +15,8 @@ public partial class Tiktok : ContentPage
     {
         if (Connectivity.NetworkAccess == NetworkAccess.Internet)
         {
+            // Shows the WebView again where a message had replaced it.
+            Content = (View)webView.Parent;
             webView.Source = "https://portal.example/tiktoks/tiktoks.php"; 
         }
         else
@@ -25,8 +27,8 @@ public partial class Tiktok : ContentPage
 
     private void OnNavigated(object sender, WebNavigatedEventArgs e)
     {
-        // Any failed navigation replaces the whole page with a label; the current connectivity
-        // decides which message is shown.
+        // Any failed navigation replaces the whole page with a label until the page appears again;
+        // the current connectivity decides which message is shown.
         if (e.Result != WebNavigationResult.Success)
         {
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)

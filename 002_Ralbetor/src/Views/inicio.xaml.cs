@@ -19,6 +19,8 @@ namespace Ralbetor.Views
         private void LoadPage()
         {
             string url = "https://portal.example/app/index.php";
+            // Show the WebView again where the notice had replaced it.
+            Content = (View)this.webView.Parent;
             this.webView.Source = url;
         }
 
@@ -57,8 +59,9 @@ namespace Ralbetor.Views
         /// </summary>
         private async void OnNavigated(object sender, WebNavigatedEventArgs e)
         {
-            // Verificar si la navegación falló
-            if (e.Result != WebNavigationResult.Success)
+            // Verificar si la navegación falló (un enlace de WhatsApp o Telegram no carga en el
+            // WebView: se abre en su app, abajo, sin aviso)
+            if (e.Result != WebNavigationResult.Success && !e.Url.StartsWith("whatsapp://") && !e.Url.StartsWith("tg:"))
             {
                 // Mostrar mensaje en pantalla
                 Label noInternetLabel = new Label
@@ -69,8 +72,7 @@ namespace Ralbetor.Views
                     HorizontalTextAlignment = TextAlignment.Center
                 };
 
-                // Swapping Content takes the WebView off screen. Later calls to LoadPage set its
-                // Source, but the notice stays as the page content.
+                // Swapping Content takes the WebView off screen until LoadPage shows it again.
                 Device.BeginInvokeOnMainThread(() =>
                 {
                     Content = noInternetLabel; // Mostrar el label con el mensaje
@@ -79,7 +81,7 @@ namespace Ralbetor.Views
                 
             }
             // The link checks still run after a failed load, so a failed social link can show the
-            // notice and also try the external app.
+            // notice and also try the external app; a WhatsApp or Telegram link shows no notice.
             if (e.Url.Contains("facebook"))
             {
                 try
