@@ -129,11 +129,13 @@ public class UpdateServiceTests
         Assert.Contains(File.GetLastWriteTimeUtc(changed).ToString("yyyy-MM-ddTHH:mm:ss"), metadata);
     }
 
-    [Fact]
-    public async Task ANameThatLeavesTheDataFolderIsRefused()
+    /// <summary>
+    /// A data server of the test's own on a free loopback port: index.json names one file, sent as
+    /// fileBody, or answered with a 500 when fileBody is null. Returns the paths asked for.
+    /// </summary>
+    static List<string> ServeIndex(HttpListener listener, string filename, string fileBody)
     {
-        // An index of its own, naming a file outside the app's data folder.
-        using var listener = new HttpListener();
+        var requests = new List<string>();
         var servers = Servers.Start();
         var baseUrl = servers.BaseUrl;
         servers.Dispose();
@@ -144,18 +146,45 @@ public class UpdateServiceTests
             while (listener.IsListening)
             {
                 var context = await listener.GetContextAsync();
-                var body = context.Request.Url.AbsolutePath.EndsWith("index.json")
-                    ? "[{\"Filename\":\"../fuera.txt\",\"LastModified\":\"2026-01-01T00:00:00Z\"}]" : "fuera";
-                var bytes = System.Text.Encoding.UTF8.GetBytes(body);
-                context.Response.OutputStream.Write(bytes);
+                var path = context.Request.Url.AbsolutePath;
+                lock (requests)
+                    requests.Add(path);
+                var body = path.EndsWith("index.json")
+                    ? $"[{{\"Filename\":\"{filename}\",\"LastModified\":\"2026-01-01T00:00:00Z\"}}]" : fileBody;
+                if (body == null)
+                    context.Response.StatusCode = 500;
+                context.Response.OutputStream.Write(System.Text.Encoding.UTF8.GetBytes(body ?? "error"));
                 context.Response.Close();
             }
         });
         Environment.SetEnvironmentVariable("RALBETOR_DB_URL", baseUrl + "db/");
+        return requests;
+    }
+
+    [Fact]
+    public async Task ANameThatLeavesTheDataFolderIsRefused()
+    {
+        using var listener = new HttpListener();
+        ServeIndex(listener, "../fuera.txt", "fuera");
         var phone = Phone.Boot();
 
         await new UpdateService().CheckForUpdatesAsync(false, false);
 
         Assert.False(File.Exists(Path.Combine(phone.AppDataDirectory, "..", "fuera.txt")));
+    }
+
+    [Fact]
+    public async Task AFailedDownloadIsNotRecordedAndIsFetchedAgain()
+    {
+        using var listener = new HttpListener();
+        var requests = ServeIndex(listener, "Drugs.json", null);
+        var phone = Phone.Boot();
+
+        await new UpdateService().CheckForUpdatesAsync(false, false);
+        Assert.DoesNotContain("Drugs.json", File.ReadAllText(Path.Combine(phone.AppDataDirectory, "metadata.json")));
+
+        await new UpdateService().CheckForUpdatesAsync(false, false);
+        lock (requests)
+            Assert.Equal(2, requests.Count(r => r == "/db/Drugs.json"));
     }
 }

@@ -105,10 +105,10 @@ namespace Ralbetor.Services
 
                         foreach (var file in filesToUpdate)
                         {
-                            // DownloadFileAsync handles its own errors, so the timestamp below is
-                            // recorded even when the download failed. A failed file is then not
-                            // retried until the server changes it again.
-                            await DownloadFileAsync(file.Filename);
+                            // A failed download records no timestamp, so the next check tries the
+                            // file again.
+                            if (!await DownloadFileAsync(file.Filename))
+                                continue;
                             var localFile = _localMetadata.FirstOrDefault(f => f.Filename == file.Filename);
                             if (localFile != null)
                             {
@@ -174,9 +174,9 @@ namespace Ralbetor.Services
 
 
         /// <summary>
-        /// Errors are logged and swallowed, so callers cannot tell success from failure.
+        /// Errors are logged and swallowed; the result tells the caller whether the file was saved.
         /// </summary>
-        private async Task DownloadFileAsync(string filename)
+        private async Task<bool> DownloadFileAsync(string filename)
         {
             try
             {
@@ -187,10 +187,12 @@ namespace Ralbetor.Services
                     var filePath = ResolveLocalPath(filename);
                     await File.WriteAllBytesAsync(filePath, fileBytes);
                 }
+                return true;
             }
             catch (Exception ex)
             {
                 Console.WriteLine($"Error al descargar el archivo {filename}: {ex.Message}");
+                return false;
             }
         }
 
