@@ -86,7 +86,7 @@ public class NocTests
     }
 
     [Fact]
-    public async Task NocSearchAndPickersLeaveOutARecordWithABlankResult()
+    public async Task NocSearchAndPickersLeaveOutARecordWithABlankResultOrNoSpecialty()
     {
         var (_, page) = await Catalogue.Open(() => new Noc());
         var list = page.FindByName<ListView>("NocListView");
@@ -96,6 +96,10 @@ public class NocTests
         Screen.Tap(page, "Dominios");
         page.FindByName<Picker>("pickerOption1").SelectedItem = "1 Salud funcional";
         Assert.Equal(new[] { "0004" }, Catalogue.Groups<NocDetail>(list).SelectMany(g => g.Rows).Select(r => r.code));
+        // 1803 has no specialty in the data.
+        Screen.Tap(page, "Especialidades");
+        page.FindByName<Picker>("pickerOption2").SelectedItem = "Enfermería comunitaria";
+        Assert.Empty(Catalogue.Groups<NocDetail>(list));
     }
 
     [Fact]
@@ -442,7 +446,7 @@ public class MissingFileTests
     [InlineData("Terminologia", "El archivo 'Terminos.json' no se encontró en almacenamiento local.")]
     public async Task EachCatalogueAlertsWhenItsFileIsMissing(string pageName, string message)
     {
-        var (phone, _) = await Catalogue.Open<Page>(() => pageName switch
+        var (phone, page) = await Catalogue.Open<Page>(() => pageName switch
         {
             "NocDetailPag" => new NocDetailPag("1211"),
             "NicDetailPag" => new NicDetailPag("3320"),
@@ -451,6 +455,9 @@ public class MissingFileTests
 
         var alert = await phone.WaitForAlert("Error");
         Assert.Equal(message, alert.Message);
+        // A search without the data finds nothing and does not fail.
+        if (page.FindByName<SearchBar>("searchBar") is SearchBar search)
+            search.Text = "a";
     }
 
     [Fact]

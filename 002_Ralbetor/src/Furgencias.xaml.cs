@@ -126,6 +126,12 @@ public partial class Furgencias : ContentPage
         // full grouping is shown again.
         var searchText = e.NewTextValue?.ToLower() ?? "";
 
+        // Without the loaded data (missing file or failed load) there is nothing to filter.
+        if (_farmacoDetails == null)
+        {
+            return;
+        }
+
         if (AlphabeticalRadioButton.IsChecked)
         {
             if (string.IsNullOrEmpty(searchText))

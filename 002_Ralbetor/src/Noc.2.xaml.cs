@@ -17,8 +17,8 @@ public partial class Noc : ContentPage
     private const string AesKey = "REPLACE_WITH_32_CHAR_AES_KEY_000";
 
     /// <summary>
-    /// Full decrypted list, kept with duplicates and blank results; the search and picker filters
-    /// read from it, so a repeated code can show twice there but only once in the unfiltered view.
+    /// The decrypted list without blank results and with one record per code, as the unfiltered
+    /// view shows it; the search and picker filters read from it.
     /// </summary>
     private List<NocDetail> _nocDetails;
     private IEnumerable<GroupedNocDetail> _groupedItems;
@@ -70,6 +70,7 @@ public partial class Noc : ContentPage
                 .GroupBy(n => n.code)
                 .Select(g => g.First())
                 .ToList();
+            _nocDetails = uniqueNocDetails;
 
             // Agrupar por la inicial del resultado para el ListView
             _groupedItems = uniqueNocDetails
@@ -190,7 +191,7 @@ public partial class Noc : ContentPage
             {
                 // Filter by Especialidad within the comma-separated values
                 filteredData = _nocDetails
-                    .Where(n => !string.IsNullOrWhiteSpace(n.resultado) && n.especialidad.Split(',').Any(especialidad => especialidad.Trim().Equals(selectedItem, StringComparison.OrdinalIgnoreCase)))
+                    .Where(n => !string.IsNullOrWhiteSpace(n.resultado) && (n.especialidad ?? string.Empty).Split(',').Any(especialidad => especialidad.Trim().Equals(selectedItem, StringComparison.OrdinalIgnoreCase)))
                     .OrderBy(n => n.resultado)
                     .GroupBy(n => n.resultado.Substring(0, 1).ToUpper())
                     .Select(g => new GroupedNocDetail(g.Key, g.ToList()))
