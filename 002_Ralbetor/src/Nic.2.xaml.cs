@@ -62,6 +62,7 @@ namespace Ralbetor
                     .GroupBy(n => n.code)
                     .Select(g => g.First()) // Tomar solo la primera entrada de cada grupo
                     .ToList();
+                _nicDetails = uniqueNicDetails; // La búsqueda y los filtros también sin duplicados
 
                 // The query is not materialised here, so it is re-run each time the list binds
                 // this value again, for example when the search text is cleared or "All" is

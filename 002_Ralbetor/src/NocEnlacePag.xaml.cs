@@ -66,9 +66,9 @@ namespace Ralbetor
             }
             catch (Exception ex)
             {
-                // Decryption or JSON failures are only logged, so the list stays empty with no
-                // alert to the user.
+                // Decryption or JSON failures leave the list empty and are told to the user.
                 Console.WriteLine("Error al cargar NOC: " + ex.Message);
+                await DisplayAlert("Error", $"Ocurrió un error: {ex.Message}", "OK");
             }
             finally
             {
