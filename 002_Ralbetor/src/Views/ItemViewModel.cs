@@ -151,6 +151,11 @@ namespace Ralbetor.Views
                         }
                     }
                 }
+                catch (Exception)
+                {
+                    // Sin conexión o sin respuesta del servidor
+                    await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Error", "No fue posible descargar el archivo.", "Aceptar");
+                }
                 finally
                 {
                     // This runs even when the request throws, so the busy flag is always cleared.
