@@ -26,27 +26,27 @@ public partial class NocDetailPag : ContentPage
     {
         try
         {
-            string nsistmocJsonFilePath = Path.Combine(FileSystem.AppDataDirectory, "nsistemoc.json.enc");
+            string filePath = Path.Combine(FileSystem.AppDataDirectory, "nsistemoc.json.enc");
 
-            if (!File.Exists(nsistmocJsonFilePath))
+            if (!File.Exists(filePath))
             {
                 await DisplayAlert("Error", "No se encontró el archivo 'nsistemoc.json.enc' en almacenamiento local.", "OK");
                 return;
             }
 
-            string aesEncryptedNeoAsesoresDataEncBase64String = File.ReadAllText(nsistmocJsonFilePath);
+            string encryptedContent = File.ReadAllText(filePath);
 
             const string AesKey = "REPLACE_WITH_32_CHAR_AES_KEY_000";
 
-            string decryptedNeoAsesoresJsonString = CryptoHelper.DecryptAesFromBase64
+            string decryptedContent = CryptoHelper.DecryptAesFromBase64
                 (
-                    aesEncryptedNeoAsesoresDataEncBase64String,
+                    encryptedContent,
                     AesKey
                 );
 
             // A file that deserializes to null makes nocList null, and the FirstOrDefault call
             // then throws into the catch below.
-            var nocList = JsonSerializer.Deserialize<List<NocDetail>>(decryptedNeoAsesoresJsonString);
+            var nocList = JsonSerializer.Deserialize<List<NocDetail>>(decryptedContent);
             // An unknown code leaves nocDetail null, so nothing is bound and the page stays blank
             // with no alert.
             var nocDetail = nocList.FirstOrDefault(d => d.code == nocCode);
