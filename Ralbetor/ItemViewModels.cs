@@ -69,7 +69,7 @@ public class ItemViewModels : INotifyPropertyChanged
 					{
 						string jsonText = await File.ReadAllTextAsync(jsonPath);
 						
-						// ① Deserializamos al DTO intermedio
+						// Deserializamos al DTO intermedio
 						var dtos = JsonSerializer.Deserialize<GpcDto[]>(
                 jsonText,
                 new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
@@ -77,7 +77,7 @@ public class ItemViewModels : INotifyPropertyChanged
 						// A null or empty array leaves the lists empty without a message.
 						if (dtos is null || dtos.Length == 0) return;
 						
-						// ② Mapeamos al tipo real
+						// Mapeamos al tipo real
 						var vms = dtos.Select(d => new ItemViewModel
 						{
 							Name = d.Name,
@@ -85,7 +85,7 @@ public class ItemViewModels : INotifyPropertyChanged
 							er  = d.er
 						});
 						
-						// ③ Asignamos en el hilo principal para actualizar la UI
+						// Asignamos en el hilo principal para actualizar la UI
 					MainThread.BeginInvokeOnMainThread(() =>
 					{
                 // vms is lazy; the view models are created here, on the main thread, when the

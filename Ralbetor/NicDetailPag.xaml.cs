@@ -36,7 +36,7 @@ namespace Ralbetor
         {
             try
             {
-                // 1️⃣ Ruta del archivo local
+                // Ruta del archivo local
                 string path = Path.Combine(FileSystem.AppDataDirectory, "nsistemic.json.enc");
                 // A missing catalogue alerts and returns, leaving the page without data.
                 if (!File.Exists(path))
@@ -45,20 +45,20 @@ namespace Ralbetor
                     return;
                 }
 
-                // 2️⃣ Leer y desencriptar
+                // Leer y desencriptar
                 string encryptedBase64 = File.ReadAllText(path);
                 string jsonContent = CryptoHelper.DecryptAesFromBase64(encryptedBase64, AesKey);
 
-            // 3️⃣ Deserializar lista de NicDetail
+            // Deserializar lista de NicDetail
                var nicList = JsonSerializer.Deserialize<List<NicDetail>>(jsonContent);
 
-                // 4️⃣ Filtrar solo el código que corresponde
+                // Filtrar solo el código que corresponde
                 NicDetail detail = nicList.FirstOrDefault(d => d.code == nicCode);
 
                 // With no matching code, the page keeps only its static labels and shows no alert.
                 if (detail != null)
                 {
-                    // 5️⃣ Asignar a BindingContext
+                    // Asignar a BindingContext
                     BindingContext = detail;
                 }
             }
