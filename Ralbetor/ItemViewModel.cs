@@ -101,14 +101,14 @@ public class ItemViewModel : INotifyPropertyChanged
     {
         // Etiqueta "RR" o "ER" según el sufijo de la URL
         string baseName = Path.GetFileNameWithoutExtension(url);
-				string ex = Path.GetExtension(url);
+				string extension = Path.GetExtension(url);
 				// Any name not ending in "RR" gets "ER". Example: a URL ending in GuiaRR.pdf gives
 				// "GuiaRR" and ".pdf", so Name "Asma" becomes "Asma RR.pdf".
 				string tag      =                            // etiqueta “RR” o “ER”
 						baseName.EndsWith("RR", StringComparison.OrdinalIgnoreCase) ? "RR" : "ER";
 				// Construye el nombre de archivo en caché
 						string fileName =
-							$"{Name} {tag}{ex}"; 
+							$"{Name} {tag}{extension}"; 
 						
 						// This name must match the paths ItemViewModels checks at load, which
 						// assume the ".pdf" extension.
@@ -119,7 +119,7 @@ public class ItemViewModel : INotifyPropertyChanged
         {
 
             IsDownloaded = true; // Marca que ya está descargado
-            await Launcher.OpenAsync((new OpenFileRequest { File = new ReadOnlyFile(localPath) }));
+            await Launcher.OpenAsync(new OpenFileRequest { File = new ReadOnlyFile(localPath) });
             return;
         }
 
