@@ -19,6 +19,7 @@ namespace Ralbetor
         private readonly string ApiKey;
         private readonly string ApiUrl;
         private const int MaxQueriesPerDay = 10;
+        private const int MaxWordsPerQuery = 10;
         /// <summary>
         /// The count lives only in this instance and starts at zero whenever the page is
         /// constructed.
@@ -170,9 +171,9 @@ namespace Ralbetor
             {
                 // Limitar a 10 palabras
                 var words = entry.Text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                if (words.Length > MaxQueriesPerDay)
+                if (words.Length > MaxWordsPerQuery)
                 {
-                    entry.Text = string.Join(" ", words.Take(MaxQueriesPerDay));
+                    entry.Text = string.Join(" ", words.Take(MaxWordsPerQuery));
                 }
             }
         }
