@@ -16,8 +16,7 @@ namespace Ralbetor
 
             // Relative path resolves against bundled app assets; htmlFileName is inserted
             // unescaped.
-            var htmlSource = new UrlWebViewSource { Url = $"Resources/HtmlFiles/{htmlFileName}" };
-            webView.Source = htmlSource;
+            webView.Source = new UrlWebViewSource { Url = $"Resources/HtmlFiles/{htmlFileName}" };
         }
     }
 }

@@ -140,8 +140,7 @@ public partial class Noc : ContentPage
         // handled.
         if (sender is RadioButton radioButton && e.Value)
         {
-            string selectedValue = radioButton.Value as string;
-            switch (selectedValue)
+            switch (radioButton.Value as string)
             {
                 case "All":
                     // Show all data
